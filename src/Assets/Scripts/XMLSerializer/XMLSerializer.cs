@@ -1,0 +1,53 @@
+using System.IO;
+using System.Text;
+using System.Xml;
+using System.Xml.Serialization;
+using XMLSerializer;
+
+namespace XMLSerializer {
+    public static class XMLTool {
+        public static string SerializeToXML<T>( T toBeSerialize, bool indentResult = true ) {
+            string result = null;
+
+            MemoryStream stream = new MemoryStream();
+
+            // create an XmlSerializer based on T
+            XmlSerializer x = new XmlSerializer( typeof( T ) );
+            XmlTextWriter xtw = new XmlTextWriter( stream, Encoding.UTF8 );
+            xtw.Indentation = 4;
+
+            if( indentResult ) {
+                xtw.Formatting = System.Xml.Formatting.Indented;
+            } else {
+                xtw.Formatting = System.Xml.Formatting.None;    
+            }
+
+            x.Serialize( xtw, toBeSerialize );
+            stream = (MemoryStream) xtw.BaseStream;
+
+            result = UTF8ByteArrayToString( stream.ToArray() );
+
+            // return the XML string;
+            return result;
+        }
+
+        public static T DeserializeXML<T>( string pXmlizedString ) {
+            XmlSerializer xs = new XmlSerializer( typeof( T ) );
+            MemoryStream memoryStream = new MemoryStream(StringToUTF8ByteArray(pXmlizedString));
+
+			return (T) xs.Deserialize( memoryStream );
+        }
+
+        private static string UTF8ByteArrayToString( byte[] characters ) {
+            UTF8Encoding encoding = new UTF8Encoding();
+            string constructedString = encoding.GetString( characters );
+            return (constructedString);
+        }
+
+        private static byte[] StringToUTF8ByteArray( string pXmlString ) {
+            UTF8Encoding encoding = new UTF8Encoding();
+            byte[] byteArray = encoding.GetBytes( pXmlString );
+            return byteArray;
+        }
+    }
+}

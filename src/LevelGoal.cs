@@ -1,0 +1,5 @@
+using System.Xml.Serialization;
+using UnityEngine;
+
+public partial class LevelGoal: MonoBehaviour, IKillable {
+}
