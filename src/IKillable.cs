@@ -1,0 +1,3 @@
+// Marks what can be killed; LevelGoal carries it.
+public interface IKillable {
+}
