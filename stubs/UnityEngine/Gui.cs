@@ -67,7 +67,7 @@ namespace UnityEngine {
 		// true in the frame in which the host clicks the button with this text (or its first line); uses up the click
 		internal static bool Button(string text) {
 			drawn.Add("[" + text + "]");
-			if (clickedButton != null && Event.current.isMouse && (text == clickedButton || text.Split('\n')[0] == clickedButton)) {
+			if (clickedButton != null && Event.current.isMouse && (text == clickedButton || text.Split('\n')[0].Trim() == clickedButton)) {
 				clickedButton = null;
 				Event.current.isMouse = false;
 				return true;

@@ -145,12 +145,17 @@ namespace UnityEngine {
 			GUI.clickedButton = text;
 		}
 
-		// what GUI drew in the last frame, then the visible TextMesh texts
+		// what GUI drew in the last frame, the visible TextMesh texts and the sounds playing
 		public static List<string> Screen() {
 			List<string> shown = new List<string>(GUI.drawn);
 			foreach (TextMesh tm in Object.FindObjectsOfType<TextMesh>()) {
 				if (tm.color.a > 0.01f && !string.IsNullOrEmpty(tm.text)) {
 					shown.Add(tm.name + ": " + tm.text);
+				}
+			}
+			foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>()) {
+				if (source.isPlaying) {
+					shown.Add("sound: " + source.clip.name + " at volume " + source.volume.ToString("0.00"));
 				}
 			}
 			return shown;
