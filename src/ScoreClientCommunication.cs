@@ -409,7 +409,7 @@ public class ScoreClientCommunication : MonoBehaviour {
 		SetLocalScores(score.level, localScores);
 	}
 
-	private void LoadLocalScores() {
+	internal void LoadLocalScores() {
 		localScores = new Dictionary<int, ScoreEntry[]>();
 		for (int levelId = 1; levelId <= Blackboard.settings.levelCount; levelId++) {
 			localScores[levelId] = new ScoreEntry[TEN];

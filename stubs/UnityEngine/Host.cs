@@ -153,6 +153,12 @@ namespace UnityEngine {
 					shown.Add(tm.name + ": " + tm.text);
 				}
 			}
+			foreach (Renderer r in Object.FindObjectsOfType<Renderer>()) {
+				Color c;
+				if (r.enabled && r.material.colors.TryGetValue("_TintColor", out c) && c.a > 0.01f) {
+					shown.Add(r.name + " at alpha " + c.a.ToString("0.00"));
+				}
+			}
 			foreach (AudioSource source in Object.FindObjectsOfType<AudioSource>()) {
 				if (source.isPlaying) {
 					shown.Add("sound: " + source.clip.name + " at volume " + source.volume.ToString("0.00"));

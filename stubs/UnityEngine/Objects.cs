@@ -331,13 +331,14 @@ namespace UnityEngine {
 			foreach (Component c in go.components.ToArray()) {
 				MonoBehaviour b = c as MonoBehaviour;
 				if (b != null && b.awoken && !b.destroyed && go.activeInHierarchy && (b.enabled || !onlyEnabled)) {
-					if (message == "Start") {
-						if (b.started) {
-							continue;
-						}
+					// Start runs once, before the first Update
+					if (onlyEnabled && !b.started) {
 						b.started = true;
+						Call(b, "Start");
 					}
-					Call(b, message, args);
+					if (message != "Start") {
+						Call(b, message, args);
+					}
 				}
 			}
 		}

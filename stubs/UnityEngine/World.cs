@@ -193,7 +193,7 @@ namespace UnityEngine {
 	}
 
 	public class Material {
-		Dictionary<string, Color> colors = new Dictionary<string, Color>();
+		internal Dictionary<string, Color> colors = new Dictionary<string, Color>();
 
 		internal Material Copy() {
 			Material copy = new Material();

@@ -30,3 +30,53 @@ public abstract class GameTest {
 		return Object.FindObjectOfType<T>();
 	}
 }
+
+// Plays a level as a user would: points at what is on screen, throws and detonates.
+public abstract class LevelTest : GameTest {
+	protected static PlayerCharacter Player { get { return Blackboard.playerCharacter; } }
+
+	// from the menu's level select, with this player name
+	protected static void Play(int level = 1, string name = "") {
+		Boot();
+		Blackboard.settings.PlayerName = name;
+		Click(400, 274);
+		Host.Frame();
+		Gui(level.ToString());
+	}
+
+	protected static GameObject Target(int number) {
+		return GameObject.FindObjectsOfType<IAmTarget>().Select(t => t.gameObject).FirstOrDefault(t => t.name == "Target " + number);
+	}
+
+	// moves the pointer onto the first screen point whose ray meets this object
+	protected static void AimAt(GameObject target) {
+		Camera camera = Player.GetComponentInChildren<Camera>();
+		for (int y = 300; y < 600; y += 4) {
+			for (int x = 0; x < 800; x += 4) {
+				RaycastHit hit;
+				if (Physics.Raycast(camera.ScreenPointToRay(new Vector3(x, y, 0)), out hit, Mathf.Infinity, ~0) && hit.collider.gameObject == target) {
+					Host.Mouse(x + 4, y + 4);
+					return;
+				}
+			}
+		}
+		Assert.Fail("not on screen: " + target.name);
+	}
+
+	protected static void ThrowAndDetonate(int target) {
+		AimAt(Target(target));
+		Button("Throw");
+		Host.Run(1);
+		Button("Detonate");
+	}
+
+	protected static void DestroyBothTargets(float wait = 0.5f) {
+		Host.Run(wait);
+		ThrowAndDetonate(1);
+		ThrowAndDetonate(2);
+	}
+
+	protected static List<string> LocalScores(int level) {
+		return Host.Screen().SkipWhile(s => s != "[" + level + "]").Skip(1).TakeWhile(s => s != "[" + (level + 1) + "]" && s != "[View global highscores]").ToList();
+	}
+}

@@ -333,6 +333,7 @@ public class MenuScript : MonoBehaviour
                 Blackboard.settings.PlayerName = playerName;
                 Blackboard.settings.volumeMusic = music;
                 Blackboard.settings.volumeSfx = sfx;
+                Blackboard.scoring.LoadLocalScores();
                 waitingForButtonUp = true;
             }
             GUILayout.FlexibleSpace();
