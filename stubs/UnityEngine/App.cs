@@ -113,15 +113,26 @@ namespace UnityEngine {
 	// real HTTP through HttpClient, which honours http_proxy
 	public class WWW {
 		static HttpClient client = new HttpClient();
+		internal static List<Task> inFlight = new List<Task>();
 		Task<HttpResponseMessage> request;
 		string body;
 
 		public WWW(string url) {
 			request = client.GetAsync(url);
+			inFlight.Add(request);
 		}
 
 		public WWW(string url, WWWForm form) {
 			request = client.PostAsync(url, new FormUrlEncodedContent(form.fields));
+			inFlight.Add(request);
+		}
+
+		// while a request is in flight a frame lasts up to 20 ms of real time, as at 50 frames a second
+		internal static void WaitAFrame() {
+			inFlight.RemoveAll(t => t.IsCompleted);
+			if (inFlight.Count > 0) {
+				Task.WhenAll(inFlight).ContinueWith(t => { }).Wait(20);
+			}
 		}
 
 		public bool isDone { get { return request.IsCompleted && (request.IsFaulted || request.IsCanceled || Body() != null); } }

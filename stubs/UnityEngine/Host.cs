@@ -112,6 +112,7 @@ namespace UnityEngine {
 			Input.Clear();
 			Event.current = new Event();
 			GUI.clickedButton = null;
+			WWW.WaitAFrame();
 		}
 
 		public static void Run(float seconds) {

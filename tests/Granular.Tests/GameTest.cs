@@ -6,7 +6,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 // Every test starts from a clean engine; Boot runs the game from a scene as the example does.
+// The game's web requests go through a proxy on this machine, as with http_proxy: the score server stand-in where a test starts it.
 public abstract class GameTest {
+	protected static readonly System.Net.WebProxy proxy = new System.Net.WebProxy("http://127.0.0.1:9");
+
+	static GameTest() {
+		System.Net.Http.HttpClient.DefaultProxy = proxy;
+	}
+
 	protected GameTest() {
 		Host.output = null;
 		Host.Reset();
