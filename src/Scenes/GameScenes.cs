@@ -38,11 +38,11 @@ public static class GameScenes {
 	}
 
 	// GameManager comes first, so that a second copy removes itself in its Awake
-	static void Manager(int music) {
+	static void Manager(int music, Grenade grenadePrefab) {
 		GameObject go = new GameObject("Manager");
 		go.AddComponent<GameManager>();
 		GameSettings settings = go.AddComponent<GameSettings>();
-		settings.grenadePrefab = GrenadePrefab();
+		settings.grenadePrefab = grenadePrefab;
 		settings.grenadeThrowCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
 		settings.gameFont = new Font("GameFont");
 		settings.victoryScreenMinDuration = 2;
@@ -63,7 +63,7 @@ public static class GameScenes {
 		bgMusic.introClip = Clip("intro");
 		bgMusic.loopClip = Clip("main loop");
 		bgMusic.nextPlaying = music;
-		go.AddComponent<TargetScript>().destructionPrefab = DestructionPrefab().transform;
+		go.AddComponent<TargetScript>().destructionPrefab = DestructionPrefab(grenadePrefab.explosionPrefab).transform;
 		go.AddComponent<InstantiatePlayerAtSceneLoad>().playerPrefab = PlayerPrefab();
 	}
 
@@ -88,19 +88,19 @@ public static class GameScenes {
 		Text("Player name", "", new Vector3(0, 2, 0)).gameObject.AddComponent<PlayerNameHere>();
 		menu.creditsFont = new Font("CreditsFont");
 		menu.style = new GUIStyle();
-		Manager(0);
+		Manager(0, GrenadePrefab());
 	}
 
 	static void Victory() {
 		new GameObject("Victory").AddComponent<VictoryScript>();
 		Text("Message", "Victory!", Vector3.zero);
-		Manager(2);
+		Manager(2, GrenadePrefab());
 	}
 
 	static void NameEntry() {
 		Text("Name entry", "", Vector3.zero).gameObject.AddComponent<NameEntryScript>();
 		Text("Prompt", "Enter your name", new Vector3(0, 2, 0));
-		Manager(1);
+		Manager(1, GrenadePrefab());
 	}
 
 	static CheckPoint CheckPointAt(int number, Vector3 position) {
@@ -115,7 +115,8 @@ public static class GameScenes {
 		CheckPointAt(0, new Vector3(0, 0.5f, 0));
 		new GameObject("DeadScreen").AddComponent<DeadScreen>();
 		new GameObject("VictoryScreen").AddComponent<VictoryScreen>();
-		new GameObject("GhostManager").AddComponent<GhostManager>().ghostPlayerPrefab = GhostPlayerPrefab();
+		Grenade grenadePrefab = GrenadePrefab();
+		new GameObject("GhostManager").AddComponent<GhostManager>().ghostPlayerPrefab = GhostPlayerPrefab(grenadePrefab);
 		GameObject rigHud = Make("RigHUD", new Vector3(0, 2, 10), Vector3.one);
 		rigHud.AddComponent<ShowRigHUD>();
 		Text("Targets", "", Vector3.zero, rigHud.transform);
@@ -134,7 +135,7 @@ public static class GameScenes {
 		Make("Snowflake", new Vector3(0, 15, 200), Vector3.one).AddComponent<SpinAllAround>();
 		Text("Sign", "Granular", new Vector3(-25, 3, 120)).gameObject.AddComponent<LookAtPlayer>();
 		Make("Cloud", new Vector3(0, 30, 50), Vector3.one).AddComponent<TrackPlayerAtConstantOffset>();
-		Manager(1);
+		Manager(1, grenadePrefab);
 	}
 
 	static void Target(int number, Vector3 position) {
@@ -156,15 +157,15 @@ public static class GameScenes {
 		return Host.Asset(grenade).GetComponent<Grenade>();
 	}
 
-	static GameObject DestructionPrefab() {
+	static GameObject DestructionPrefab(GameObject explosionPrefab) {
 		GameObject destruction = new GameObject("Destruction");
-		destruction.AddComponent<DestructionScript>().explosionPrefab = GrenadePrefab().explosionPrefab;
+		destruction.AddComponent<DestructionScript>().explosionPrefab = explosionPrefab;
 		return Host.Asset(destruction);
 	}
 
-	static GameObject GhostPlayerPrefab() {
+	static GameObject GhostPlayerPrefab(Grenade grenadePrefab) {
 		GameObject ghost = new GameObject("GhostPlayer");
-		ghost.AddComponent<GhostPlayer>().grenadePrefab = GrenadePrefab().gameObject;
+		ghost.AddComponent<GhostPlayer>().grenadePrefab = grenadePrefab.gameObject;
 		Text("Ghost name", "", new Vector3(0, 2, 0), ghost.transform).gameObject.AddComponent<LookAtPlayerWithGhostDistanceScaling>();
 		return Host.Asset(ghost);
 	}

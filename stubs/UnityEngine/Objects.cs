@@ -359,8 +359,8 @@ namespace UnityEngine {
 					Awake(b);
 				}
 			}
-			foreach (Transform child in go.transform.children.ToArray()) {
-				if (children) {
+			if (children) {
+				foreach (Transform child in go.transform.children.ToArray()) {
 					Wake(child.gameObject);
 				}
 			}

@@ -83,7 +83,8 @@ public abstract class LevelTest : GameTest {
 		ThrowAndDetonate(2);
 	}
 
-	protected static List<string> LocalScores(int level) {
+	// the scores the level select lists under a level, local or global
+	protected static List<string> ScoresShown(int level) {
 		return Host.Screen().SkipWhile(s => s != "[" + level + "]").Skip(1).TakeWhile(s => s != "[" + (level + 1) + "]" && s != "[View global highscores]").ToList();
 	}
 }

@@ -172,7 +172,7 @@ public class LevelTests : LevelTest {
 		}
 		Key(KeyCode.Escape);
 		Click(400, 274);
-		var scores = LocalScores(1);
+		var scores = ScoresShown(1);
 		Assert.Equal(10, scores.Count);
 		Assert.Equal(scores.OrderBy(s => s).ToList(), scores);
 
@@ -186,7 +186,7 @@ public class LevelTests : LevelTest {
 		Click(400, 274);
 		Host.Frame();
 		Gui("Delete local highscores");
-		Assert.Empty(LocalScores(1));
+		Assert.Empty(ScoresShown(1));
 		Assert.Equal("Pingu", Blackboard.settings.PlayerName);
 	}
 

@@ -79,7 +79,7 @@ public class MenuTests : GameTest {
 		Click(347, 76);
 		Assert.Equal(0.683f, Blackboard.settings.volumeMusic, 2);
 		Assert.Equal(0.317f, Blackboard.settings.volumeSfx, 2);
-		Assert.Equal(Blackboard.settings.volumeSfx, GameObject.FindObjectsOfType<VolumeScaler>().Single(v => !v.isMusicBar).transform.localScale.x);
+		Assert.Equal(Blackboard.settings.volumeSfx, Object.FindObjectsOfType<VolumeScaler>().Single(v => !v.isMusicBar).transform.localScale.x);
 
 		Gui("Toggle Fullscreen");
 		Assert.True(Screen.fullScreen && Screen.width == 1920);
@@ -143,7 +143,7 @@ public class MenuTests : GameTest {
 	[Fact]
 	public void DecorationsMove() {
 		Boot();
-		Transform title = GameObject.FindObjectOfType<RotateAroundY>().transform;
+		Transform title = Find<RotateAroundY>().transform;
 		Host.Run(1);
 		Assert.Equal(10, title.localEulerAngles.y, 0);
 

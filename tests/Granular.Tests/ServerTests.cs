@@ -56,8 +56,8 @@ public class ServerTests : LevelTest, IDisposable {
 		Send("Eve", 7, 2);
 		Boot();
 		OpenGlobalScores();
-		Assert.Equal(new[] { "[03.25 Ada]", "[04.00 Bob]", "[05.50 Cy]" }, LocalScores(1));
-		Assert.Equal(new[] { "[07.00 Eve]" }, LocalScores(2));
+		Assert.Equal(new[] { "[03.25 Ada]", "[04.00 Bob]", "[05.50 Cy]" }, ScoresShown(1));
+		Assert.Equal(new[] { "[07.00 Eve]" }, ScoresShown(2));
 
 		Blackboard.settings.scoreUpdateIntervalSeconds = 1;
 		Send("Dee", 2, 1);
@@ -66,7 +66,7 @@ public class ServerTests : LevelTest, IDisposable {
 		Assert.True(Shows("[Waiting (1)]"));
 		System.Threading.Thread.Sleep(1100);
 		RunUntil(() => Shows("[Reload global highscores.]"));
-		Assert.Equal("[02.00 Dee]", LocalScores(1)[0]);
+		Assert.Equal("[02.00 Dee]", ScoresShown(1)[0]);
 
 		Gui("03.25 Ada");
 		RunUntil(() => Find<GhostPlayer>());
@@ -89,7 +89,7 @@ public class ServerTests : LevelTest, IDisposable {
 		ScoreClientCommunication.RefreshGlobalScores();
 		Blackboard.settings.scoreUpdateIntervalSeconds = 0;
 		OpenGlobalScores();
-		Assert.EndsWith(" Pingu]", Assert.Single(LocalScores(1)));
+		Assert.EndsWith(" Pingu]", Assert.Single(ScoresShown(1)));
 	}
 
 	[Theory]
