@@ -124,6 +124,10 @@ namespace UnityEngine {
 		public static void Key(KeyCode key) {
 			Input.keys.Add(key);
 			Event.current = new Event { isKey = true, keyCode = key };
+			// in place of the project's input settings: Space also presses ReturnToCheckPoint
+			if (key == KeyCode.Space) {
+				Input.buttons.Add("ReturnToCheckPoint");
+			}
 			if (key == KeyCode.Backspace) {
 				Input.inputString = "\b";
 			}

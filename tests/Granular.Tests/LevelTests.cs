@@ -96,7 +96,7 @@ public class LevelTests : LevelTest {
 		ThrowAndDetonate(1);
 		Host.Run(18);
 		Assert.True(Shows("hang on..."));
-		Button("ReturnToCheckPoint");
+		Key(KeyCode.Space);
 		Assert.Equal(GameObject.FindObjectsOfType<CheckPoint>().Single(c => c.checkPointNumber == 1).transform.position, Player.transform.position);
 		Assert.False(Shows("hang on..."));
 	}
