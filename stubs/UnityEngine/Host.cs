@@ -126,7 +126,7 @@ namespace UnityEngine {
 			Event.current = new Event { isKey = true, keyCode = key };
 			// in place of the project's input settings: Space also presses ReturnToCheckPoint
 			if (key == KeyCode.Space) {
-				Input.buttons.Add("ReturnToCheckPoint");
+				Button("ReturnToCheckPoint");
 			}
 			if (key == KeyCode.Backspace) {
 				Input.inputString = "\b";
