@@ -24,6 +24,10 @@ public class LevelTests : LevelTest {
 		Assert.Equal(2 * Blackboard.settings.brakeMultiplier, body.drag, 3);
 		Assert.True(body.velocity.magnitude < 11 && Player.particlesLeft.enableEmission && Player.particlesRight.enableEmission);
 		Assert.True(Sound("sliding").isPlaying && Sound("sliding").volume < 0.4f);
+		Host.Axis("Steer", -1);
+		Host.Run(0.1f);
+		Assert.Equal(3 * Blackboard.settings.brakeMultiplier, body.drag, 3);
+		Host.Axis("Steer", 0);
 
 		ShowControlHUD hud = Find<ShowControlHUD>();
 		Assert.Equal(0, Alpha(hud));
@@ -129,9 +133,17 @@ public class LevelTests : LevelTest {
 		Host.Frame();
 		Assert.True(Shows("Ooh yeah!"));
 		Assert.False(Blackboard.ghostManager.currentlyRecording);
-		Host.Run(8.1f);
+		Ghost run = Blackboard.settings.ghostRecord;
+		int stamps = run.timeStamps.Count;
+		Host.Mouse(400, 400);
+		Button("Throw");
+		Host.Run(1);
+		Button("Detonate");
+		Host.Run(7.1f);
 		Assert.Equal(next, Application.loadedLevel);
 		Assert.Equal(name.Length > 0, ScoreClientCommunication.GetLocalScoreFromPrefs(level, 1).time > 2);
+		Assert.Equal(0, ScoreClientCommunication.GetLocalScoreFromPrefs(level, 2).time);
+		Assert.Equal(stamps, run.timeStamps.Count);
 	}
 
 	[Fact]
@@ -161,6 +173,15 @@ public class LevelTests : LevelTest {
 		Key(KeyCode.Escape);
 		Assert.Equal(4, Application.loadedLevel);
 		Assert.Equal("", Blackboard.settings.PlayerName);
+
+		// with ghost recording off there is no run to save
+		Host.Boot(GameScenes.All, 3);
+		Blackboard.settings.ghostRecordOn = false;
+		DestroyBothTargets();
+		Host.Run(9.5f);
+		Key(KeyCode.Return);
+		Assert.Equal(4, Application.loadedLevel);
+		Assert.DoesNotContain(Host.log, line => line.Contains("Exception"));
 	}
 
 	[Fact]

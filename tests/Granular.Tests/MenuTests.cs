@@ -86,7 +86,7 @@ public class MenuTests : GameTest {
 		Gui("Toggle Fullscreen");
 		Assert.True(!Screen.fullScreen && Screen.width == 800);
 		Gui("http://developer-two.example");
-		Assert.Contains("Opening URL: http://developer-two.example\r", Host.log);
+		Assert.Contains("Opening URL: http://developer-two.example", Host.log);
 
 		Gui("Set name");
 		Assert.Equal(2, Application.loadedLevel);
@@ -111,6 +111,17 @@ public class MenuTests : GameTest {
 		Host.Frame();
 		Key(KeyCode.Escape);
 		Assert.False(Shows("[Set name]") || Host.quit);
+
+		// the menu opened again while fullscreen: the credits button sits at (960, 353) of 1920 x 1080
+		Click(400, 196);
+		Host.Frame();
+		Gui("Toggle Fullscreen");
+		Gui("Change name");
+		Key(KeyCode.Escape);
+		Click(960, 353);
+		Host.Frame();
+		Gui("Toggle Fullscreen");
+		Assert.True(!Screen.fullScreen && Screen.width == 1920);
 	}
 
 	[Fact]

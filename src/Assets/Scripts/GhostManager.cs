@@ -68,18 +68,18 @@ public class GhostManager : MonoBehaviour {
 
 	public void StartRecording() {
 		record = new Ghost( Blackboard.settings.sceneNumberCurrentLevel, Blackboard.settings.PlayerName );
+		currentlyRecording = true;
 		RecordGhostEvent( null );
 		nextRecordFrame = Time.time + Blackboard.settings.ghostRecordFrequency;
 		recordStartTime = Time.time;
-		currentlyRecording = true;
 	}
 
 	public void RestartRecording() {
 		record = new Ghost( Blackboard.settings.sceneNumberCurrentLevel, Blackboard.settings.PlayerName );		
+		currentlyRecording = true;
 		RecordGhostEvent( null );
 		nextRecordFrame = Time.time + Blackboard.settings.ghostRecordFrequency;
 		recordStartTime = Time.time;
-		currentlyRecording = true;
 	}
 
 	void FixedUpdate() {
@@ -99,6 +99,9 @@ public class GhostManager : MonoBehaviour {
 	}
 
 	public void RecordGhostEvent( GrenadeInfo thro ) {
+		if( !currentlyRecording ) {
+			return;
+		}
 		record.timeStamps.Add (GetStamp () );
 
 		if (thro != null) {

@@ -84,7 +84,7 @@ public class GhostPlayer : MonoBehaviour {
 				}
 			}
 
-			grenades.Clear ();
+			grenades.RemoveRange (0, purgeCount);
 		}
 	}
 

@@ -10,7 +10,7 @@ public class InstantiatePlayerAtSceneLoad : MonoBehaviour {
 
 	void OnLevelWasLoaded (int level) {
 		if (Blackboard.targetScript == null || Blackboard.targetScript.loadedLevel != level) {
-			throw new Exception("Wrong script execution order. TargetScript needs to run before InstantiatePlayerAtSceneLoad. Level: " + Blackboard.targetScript.loadedLevel + "/" + Application.loadedLevel + "/" + level);
+			throw new Exception("Wrong script execution order. TargetScript needs to run before InstantiatePlayerAtSceneLoad. Level: " + (Blackboard.targetScript == null ? "none" : Blackboard.targetScript.loadedLevel.ToString()) + "/" + Application.loadedLevel + "/" + level);
 		}
 		Blackboard.targetScript.RefreshInitCheckpoint();
 		if (Blackboard.targetScript.CurrentCheckPoint != null && Blackboard.playerCharacter == null) {

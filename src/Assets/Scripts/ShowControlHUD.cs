@@ -10,7 +10,7 @@ public class ShowControlHUD : MonoBehaviour {
 	private float currentAlpha;
 	public  bool  showAtStart;
 	
-	private float startedShowingTime;
+	private float startedShowingTime = float.MinValue;
 	
 	
 	void Awake () {

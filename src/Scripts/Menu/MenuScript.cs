@@ -48,6 +48,7 @@ public class MenuScript : MonoBehaviour
 
         musicVolumeBar.SetActive(false);
         sfxVolumeBar.SetActive(false);
+        origResulution = Screen.currentResolution;
     }
 
     private void Update()
@@ -280,7 +281,7 @@ public class MenuScript : MonoBehaviour
             GUI.skin.button.fontSize = Mathf.RoundToInt(Screen.height * 0.02f);
             GUILayout.Space(Screen.height * 0.04f);
 
-            var creditLines = credits.Split('\n');
+            var creditLines = credits.Replace("\r\n", "\n").Split('\n');
             foreach (var item in creditLines)
             {
                 if (item.StartsWith("http://"))

@@ -34,9 +34,9 @@ public class NameEntryScript : MonoBehaviour
 
             if (sceneAfterThis == -1)
             {
-                if (Blackboard.settings.ghostRecord == null
-                || Blackboard.settings.ghostRecord.playerName == null
-                || Blackboard.settings.PlayerName != Blackboard.settings.ghostRecord.playerName)
+                if (Blackboard.settings.ghostRecord != null
+                && (Blackboard.settings.ghostRecord.playerName == null
+                || Blackboard.settings.PlayerName != Blackboard.settings.ghostRecord.playerName))
                 {
                     Blackboard.settings.ghostRecord.playerName = Blackboard.settings.PlayerName;
                     Blackboard.ghostManager.SaveRecording();

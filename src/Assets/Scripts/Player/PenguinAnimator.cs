@@ -80,7 +80,7 @@ public class PenguinAnimator : MonoBehaviour {
 		
 		float angle = Time.time * 10.0f;
 
-		feetP = Time.deltaTime * (!cn.LenientColliding ? 4.0f : 1.0f);
+		feetP += Time.deltaTime * (!cn.LenientColliding ? 4.0f : 1.0f);
 		
 		float offsetWing1 = (Mathf.Sin(angle) + 1.0f) / 2.0f;
 		float offsetWing2 = (Mathf.Sin(angle + Mathf.PI) + 1.0f) / 2.0f;
@@ -95,7 +95,7 @@ public class PenguinAnimator : MonoBehaviour {
 			feetPhase1 = Mathf.Lerp((Mathf.Sin(feetP) + 1.0f) / 2.0f, offsetHead1 * 0.3f + 0.2f, 0.5f);
 			feetPhase2 = Mathf.Lerp((Mathf.Sin(feetP + Mathf.PI) + 1.0f) / 2.0f, offsetHead2 * 0.3f + 0.2f, 0.5f);
 			flips = Mathf.Lerp(flips, 0.3f, 0.1f);
-			twists = Mathf.Lerp(flips, 0.9f, 0.1f);
+			twists = Mathf.Lerp(twists, 0.9f, 0.1f);
 		} else {
 			feetPhase1 = Mathf.Lerp((Mathf.Sin(feetP) + 1.0f) / 2.0f, offsetHead1 * 0.1f + 0.45f, 0.5f);
 			feetPhase2 = Mathf.Lerp((Mathf.Sin(feetP + Mathf.PI) + 1.0f) / 2.0f, offsetHead2 * 0.1f + 0.45f, 0.5f);
@@ -103,7 +103,7 @@ public class PenguinAnimator : MonoBehaviour {
 			feetPhase1 = Mathf.Lerp(feetPhase1, offsetHead1 * 0.1f + 0.45f, 0.5f);
 			feetPhase2 = Mathf.Lerp(feetPhase2, offsetHead2 * 0.1f + 0.45f, 0.5f);
 			flips = Mathf.Lerp(flips, 0.1f * velocity, 0.1f);
-			twists = Mathf.Lerp(flips, 0.1f, 0.1f);
+			twists = Mathf.Lerp(twists, 0.1f, 0.1f);
 		}
 		
 		// Wings:

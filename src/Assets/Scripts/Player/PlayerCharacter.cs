@@ -115,7 +115,7 @@ public class PlayerCharacter : MonoBehaviour {
 		playerRigidbody.AddForce(steerForce * (currentSteerAmount * cameraTransform.right) * velocityModifier);
 
 		if (collisionNormal.LenientColliding) {
-			playerRigidbody.drag = Mathf.Abs(currentSteerAmount + currentBrakeAmount * 2.0f) * Blackboard.settings.brakeMultiplier;
+			playerRigidbody.drag = (Mathf.Abs(currentSteerAmount) + currentBrakeAmount * 2.0f) * Blackboard.settings.brakeMultiplier;
 		} else {
 			playerRigidbody.drag = Mathf.Abs(currentBrakeAmount) * Blackboard.settings.brakeAirMultiplier;
 		}
@@ -338,7 +338,7 @@ public class PlayerCharacter : MonoBehaviour {
 				Time.time
 			));
 
-			if(Blackboard.targetScript.Success){
+			if(Blackboard.targetScript.Success && Blackboard.ghostManager.currentlyRecording){
 				Blackboard.ghostManager.StopRecording();
 
 				if(Blackboard.settings.ghostRecord.playerName != null && Blackboard.settings.ghostRecord.playerName.Length > 0){

@@ -13,7 +13,7 @@ namespace XMLSerializer {
 
             // create an XmlSerializer based on T
             XmlSerializer x = new XmlSerializer( typeof( T ) );
-            XmlTextWriter xtw = new XmlTextWriter( stream, Encoding.UTF8 );
+            XmlTextWriter xtw = new XmlTextWriter( stream, new UTF8Encoding( false ) );
             xtw.Indentation = 4;
 
             if( indentResult ) {
