@@ -293,12 +293,12 @@ public class ScoreClientCommunication : MonoBehaviour {
 					string name = matches[0].Groups[1].Value;
 					float time = 0;
 					float.TryParse(matches[0].Groups[2].Value, out time);
-					int timeCosted = 0;
-					int.TryParse(matches[0].Groups[3].Value, out timeCosted);
-					string whenCorded = matches[0].Groups[4].Value;
 					int level = 0;
-					int.TryParse(matches[0].Groups[5].Value, out level);
-					SetGlobalScore(level, new ScoreEntry(name, time, timeCosted, whenCorded, null));
+					int.TryParse(matches[0].Groups[3].Value, out level);
+					string runpath = matches[0].Groups[4].Value;
+					int place = 0;
+					int.TryParse(matches[0].Groups[5].Value, out place);
+					SetGlobalScore(place, new ScoreEntry(name, time, level, runpath, null));
 				}
 			}
 		}
