@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 
 public class ScoreClientCommunication : MonoBehaviour {
-	const int TEN = 10;
+	const int PLACES = 10;
 
 	internal WWW runGet;
 	internal WWW runSent;
@@ -98,7 +98,7 @@ public class ScoreClientCommunication : MonoBehaviour {
 		if (globalScores == null) {
 			globalScores = new Dictionary<int, ScoreEntry[]>();
 			for (int i = 0; i < Blackboard.settings.levelCount; i++) {
-				globalScores[i+1] = new ScoreEntry[TEN];
+				globalScores[i+1] = new ScoreEntry[PLACES];
 			}
 		}
 		if (localScores == null) {
@@ -305,14 +305,14 @@ public class ScoreClientCommunication : MonoBehaviour {
 	}
 	
 	public static ScoreEntry GetGlobalScore(int level, int place) {
-		if (place < 1 || place > TEN) {
+		if (place < 1 || place > PLACES) {
 			throw new System.ArgumentOutOfRangeException("Place was " + place);
 		}
 		return globalScores[level][place-1];
 	}
 	
 	public static ScoreEntry GetLocalScore(int level, int place) {
-		if (place < 1 || place > TEN) {
+		if (place < 1 || place > PLACES) {
 			throw new System.ArgumentOutOfRangeException("Place was " + place);
 		}
 		
@@ -329,7 +329,7 @@ public class ScoreClientCommunication : MonoBehaviour {
 	}
 	
 	static void SetGlobalScore(int place, ScoreEntry se) {
-		if (place < 1 || place > TEN) {
+		if (place < 1 || place > PLACES) {
 			throw new System.ArgumentOutOfRangeException("Place was " + place);
 		}
 		globalScores[se.level][place-1] = se;
@@ -354,10 +354,10 @@ public class ScoreClientCommunication : MonoBehaviour {
 	}
 	
 	internal List<ScoreEntry> GetTenBestScoresOverall(int level) {
-		List<ScoreEntry> ret = new List<ScoreEntry>(10);
+		List<ScoreEntry> ret = new List<ScoreEntry>(PLACES);
 		int localPos = 1;
 		int globalPos = 1;
-		for (int mergedPos = 1; mergedPos < 11; mergedPos++) {
+		for (int mergedPos = 1; mergedPos < PLACES+1; mergedPos++) {
 			//get scores
 			ScoreEntry globalScore = GetGlobalScore(level, globalPos);
 			ScoreEntry localScore = GetLocalScore(level, localPos);
@@ -394,7 +394,7 @@ public class ScoreClientCommunication : MonoBehaviour {
 	
 	static void SetLocalScores(int level, List<ScoreEntry> scores) {
 		scores.Sort();
-		for (int i = 0; i < TEN; i++) {
+		for (int i = 0; i < PLACES; i++) {
 			if (i < scores.Count) {
 				SetLocalScore(i+1, scores[i]);
 			} else {
@@ -412,8 +412,8 @@ public class ScoreClientCommunication : MonoBehaviour {
 	internal void LoadLocalScores() {
 		localScores = new Dictionary<int, ScoreEntry[]>();
 		for (int levelId = 1; levelId <= Blackboard.settings.levelCount; levelId++) {
-			localScores[levelId] = new ScoreEntry[TEN];
-			for (int place = 1; place < TEN+1; place++) {
+			localScores[levelId] = new ScoreEntry[PLACES];
+			for (int place = 1; place < PLACES+1; place++) {
 				localScores[levelId][place-1] = GetLocalScoreFromPrefs(levelId, place);
 			}
 		}
