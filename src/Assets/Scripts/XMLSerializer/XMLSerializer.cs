@@ -7,8 +7,6 @@ using XMLSerializer;
 namespace XMLSerializer {
     public static class XMLTool {
         public static string SerializeToXML<T>( T toBeSerialize, bool indentResult = true ) {
-            string result = null;
-
             MemoryStream stream = new MemoryStream();
 
             // create an XmlSerializer based on T
@@ -23,12 +21,9 @@ namespace XMLSerializer {
             }
 
             x.Serialize( xtw, toBeSerialize );
-            stream = (MemoryStream) xtw.BaseStream;
-
-            result = UTF8ByteArrayToString( stream.ToArray() );
 
             // return the XML string;
-            return result;
+            return UTF8ByteArrayToString( stream.ToArray() );
         }
 
         public static T DeserializeXML<T>( string pXmlizedString ) {
@@ -40,14 +35,12 @@ namespace XMLSerializer {
 
         private static string UTF8ByteArrayToString( byte[] characters ) {
             UTF8Encoding encoding = new UTF8Encoding();
-            string constructedString = encoding.GetString( characters );
-            return (constructedString);
+            return encoding.GetString( characters );
         }
 
         private static byte[] StringToUTF8ByteArray( string pXmlString ) {
             UTF8Encoding encoding = new UTF8Encoding();
-            byte[] byteArray = encoding.GetBytes( pXmlString );
-            return byteArray;
+            return encoding.GetBytes( pXmlString );
         }
     }
 }
