@@ -20,7 +20,7 @@ public class DeadScreen : MonoBehaviour {
 
 		GUI.Label(new Rect(0, Screen.height / 2 - 250, Screen.width, 300), "hang on...");
 
-		GUI.skin.label.fontSize = Mathf.RoundToInt((float)GUI.skin.label.fontSize / 3.5f);
+		GUI.skin.label.fontSize = Mathf.RoundToInt(GUI.skin.label.fontSize / 3.5f);
 		GUI.skin.label.alignment = TextAnchor.UpperCenter;
 		GUI.Label(new Rect(0, Screen.height / 2 + 50, Screen.width, 300), "gotta get another detonator\nthis one is wet\npress space");
 		}

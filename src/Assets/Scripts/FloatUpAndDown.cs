@@ -21,6 +21,6 @@ public class FloatUpAndDown : MonoBehaviour
 		transform.position = pos + Vector3.up * Mathf.Sin (Time.time * speed + offset) * amount;
 		transform.rotation = rot
 							* Quaternion.AngleAxis(Mathf.Sin (Time.time * speed + offset), Vector3.forward)
-							* Quaternion.AngleAxis(Mathf.Sin (Time.time * speed*0.9f + offset + 3.1415927f) * 2f, Vector3.right);
+							* Quaternion.AngleAxis(Mathf.Sin (Time.time * speed*0.9f + offset + Mathf.PI) * 2f, Vector3.right);
 	}
 }
