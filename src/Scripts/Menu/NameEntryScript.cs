@@ -10,14 +10,14 @@ public class NameEntryScript : MonoBehaviour
     private TextMesh tm;
     private StringBuilder sb;
 
-    private char backspace = (char)8;
+    private char backspace = '\b';
 
-    private float nameEntryMinDuration;
+    private float nameEntryMinDurationEnd;
 
     private void Start()
     {
         tm = GetComponent<TextMesh>();
-        nameEntryMinDuration = Time.time + 1f;
+        nameEntryMinDurationEnd = Time.time + 1f;
         sb = new StringBuilder();
         sb.Append(Blackboard.settings.PlayerName);
         tm.text = sb.ToString() + "|";
@@ -25,7 +25,7 @@ public class NameEntryScript : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Return) && nameEntryMinDuration < Time.time)
+        if (Input.GetKeyDown(KeyCode.Return) && nameEntryMinDurationEnd < Time.time)
         {
             if (sb.Length > 0)
                 Blackboard.settings.PlayerName = sb.ToString();
